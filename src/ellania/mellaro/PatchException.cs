@@ -1,0 +1,11 @@
+using System;
+
+namespace ellania.mellaro {
+	public class PatchException : Exception {
+		public PatchException(string message) : base(message) {
+		}
+
+		public PatchException(string message, Exception inner) : base(message, inner) {
+		}
+	}
+}
