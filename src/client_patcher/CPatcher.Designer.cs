@@ -44,6 +44,8 @@ namespace client_patcher
             this.bgIndicator = new System.ComponentModel.BackgroundWorker();
             this.patchPercentLabel = new System.Windows.Forms.Label();
             this.owfProgressControl1 = new Owf.Controls.OwfProgressControl(this.components);
+            this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.textBox1 = new System.Windows.Forms.TextBox();
             this.panel3.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -215,6 +217,32 @@ namespace client_patcher
             this.owfProgressControl1.Text = "owfProgressControl1";
             this.owfProgressControl1.Visible = false;
             // 
+            // linkLabel1
+            // 
+            this.linkLabel1.AutoSize = true;
+            this.linkLabel1.BackColor = System.Drawing.Color.Transparent;
+            this.linkLabel1.LinkColor = System.Drawing.Color.Orange;
+            this.linkLabel1.Location = new System.Drawing.Point(667, 446);
+            this.linkLabel1.Name = "linkLabel1";
+            this.linkLabel1.Size = new System.Drawing.Size(90, 13);
+            this.linkLabel1.TabIndex = 17;
+            this.linkLabel1.TabStop = true;
+            this.linkLabel1.Text = "Read patch notes";
+            this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            // 
+            // textBox1
+            // 
+            this.textBox1.BackColor = System.Drawing.Color.Black;
+            this.textBox1.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.textBox1.ForeColor = System.Drawing.Color.DarkGray;
+            this.textBox1.Location = new System.Drawing.Point(667, 470);
+            this.textBox1.Name = "textBox1";
+            this.textBox1.ReadOnly = true;
+            this.textBox1.Size = new System.Drawing.Size(205, 20);
+            this.textBox1.TabIndex = 18;
+            this.textBox1.Text = "Testing agreement (click to read)";
+            this.textBox1.MouseClick += new System.Windows.Forms.MouseEventHandler(this.textBox1_MouseClick);
+            // 
             // CPatcher
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
@@ -233,6 +261,8 @@ namespace client_patcher
             this.Controls.Add(this.panel3);
             this.Controls.Add(this.patchButton);
             this.Controls.Add(this.owfProgressControl1);
+            this.Controls.Add(this.linkLabel1);
+            this.Controls.Add(this.textBox1);
             this.DoubleBuffered = true;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -261,6 +291,8 @@ namespace client_patcher
         private System.ComponentModel.BackgroundWorker bgIndicator;
         private Owf.Controls.OwfProgressControl owfProgressControl1;
         private System.Windows.Forms.Label patchPercentLabel;
+        private System.Windows.Forms.LinkLabel linkLabel1;
+        private System.Windows.Forms.TextBox textBox1;
 
     }
 }
