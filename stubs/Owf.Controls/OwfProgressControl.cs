@@ -46,7 +46,7 @@ namespace Owf.Controls
         {
             base.OnPaint(e);
             float ring = Math.Min(Width, Height) / 2F - CircleThickness * 4;
-            if (NoOfCircles < 1 || ring <= 0)
+            if (ring <= 0)
                 return;
             float radius = Math.Min(ring / 3, CircleThickness * 3);
             PointF centre = new PointF(Width / 2F, Height / 2F);
