@@ -109,9 +109,9 @@ namespace client_patcher
 
                     if (pos > -1)
                     {
-                        // Split cuts at every '=', so a value that contains '=' keeps only the
-                        // part before the second one. For example, "url = a=b" yields "a".
-                        String[] pairs = line.Split('=');
+                        // Split cuts at the first '=' only, so a value may contain '='. For
+                        // example, "url = a=b" yields "a=b".
+                        String[] pairs = line.Split(new char[] { '=' }, 2);
                         if ((pairs[0] != null) && (pairs[1] != null))
                         {
                             String key = pairs[0].Trim();
@@ -195,7 +195,7 @@ namespace client_patcher
                         try
                         {
                             start = DateTime.UtcNow;
-                            remoteVersionInfo = patcher.GetVersionData(url2 + "version.txt");
+                            Hashtable altVersionInfo = patcher.GetVersionData(url2 + "version.txt");
                             end = DateTime.UtcNow;
                             long alt_roundtrip = end.Ticks - start.Ticks;
 
@@ -208,6 +208,7 @@ namespace client_patcher
                             {
                                 Console.WriteLine("EU server is faster than main one, will use it for update this time!");
                                 localVersionInfo["url"] = url2;
+                                remoteVersionInfo = altVersionInfo;
                             }
                         }
                         catch (Exception eMirrorCheck)
@@ -312,6 +313,8 @@ namespace client_patcher
                 Process.Start(startInfo);
 
                 Console.WriteLine("\nLauncher debug finished!");
+                Console.Error.Flush();
+                Console.Out.Flush();
                 // The launcher exits right after starting the game.
                 Environment.Exit(0);
             }
@@ -357,7 +360,7 @@ namespace client_patcher
 
                     remoteData = patcher.GetTreeHashData(url + version + "/main.dqpthd");
                     // Only tree hash format 1009 with at least one entry is accepted. Anything
-                    // else shows an error and patches nothing.
+                    // else shows a fatal error and exits without patching.
                     if ((remoteData.version > 0) && (1009 == remoteData.version) && (remoteData.data.Length != 0))
                     {
                         ulong patchSize = 0;
@@ -493,6 +496,9 @@ namespace client_patcher
                     else
                     {
                         MessageBox.Show("An exceptional situation occured: Tree hash data can not be read. Possible version mismatch.", "Fatal error");
+                        Console.Error.Flush();
+                        Console.Out.Flush();
+                        Environment.Exit(1);
                     }
                 }
                 catch (Exception E)
@@ -734,7 +740,7 @@ namespace client_patcher
                 while (!bgIndicator.CancellationPending)
                 {
                     String txt = ptexts[ptexts.Length - 1];
-                    progressInfo.Text = txt;
+                    bgIndicator.ReportProgress(0, txt);
                     System.Threading.Thread.Sleep(1000);
                     for (int j = 0; j < 10; j++)
                     {

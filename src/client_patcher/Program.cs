@@ -24,13 +24,13 @@ namespace client_patcher
                 // LocalPath.
                 pathToCopy.Path += "/c-patcher.exe";
                 
-                if(File.Exists(pathToCopy.Uri.LocalPath))
-                {
-                    File.Delete(pathToCopy.Uri.LocalPath);
-                }
-
                 try
                 {
+                    if(File.Exists(pathToCopy.Uri.LocalPath))
+                    {
+                        File.Delete(pathToCopy.Uri.LocalPath);
+                    }
+
                     File.Copy(Assembly.GetEntryAssembly().Location, pathToCopy.Uri.LocalPath, true);
                     RunElevated(pathToCopy.Uri.LocalPath, "--no-fork", currentWorkingDir.LocalPath);
                     // RunElevated shows its own message on a failed start and returns, so this
@@ -60,6 +60,7 @@ namespace client_patcher
             processInfo.WorkingDirectory = workingDir;
             processInfo.Arguments = opts;
             processInfo.UseShellExecute = true;
+            processInfo.Verb = "runas";
  
             try
             {

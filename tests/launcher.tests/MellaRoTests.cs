@@ -35,12 +35,14 @@ namespace launcher.tests
             Assert.Equal(MellaRo.pVersion, tree.version);
             Assert.Equal(3, tree.data.Length);
 
-            // big.bin is there with its second block changed and its end cut; the others are missing.
+            // big.bin is there with its second block changed and its end cut, empty.dat is not empty
+            // yet, and the text file is missing.
             string game = NewGameDir();
             byte[] changed = File.ReadAllBytes(server.Build + "big.bin");
             changed[70000] ^= 0xFF;
             Array.Resize(ref changed, changed.Length - 500);
             File.WriteAllBytes(Path.Combine(game, "big.bin"), changed);
+            File.WriteAllText(Path.Combine(game, "empty.dat"), "old content");
 
             // Names resolve against the game folder as in CPatcher.bgPatcher_DoWork.
             string localBaseDir = new Uri(game + "/").ToString();
@@ -57,15 +59,16 @@ namespace launcher.tests
         [Fact]
         public void VersionDataTakesKnownKeysAndMultiverseDataKeepsEveryKey()
         {
-            File.WriteAllText(server.Www + "version.txt", "# a comment = here\nversion = 2\n\nextra = yes\n");
+            File.WriteAllText(server.Www + "version.txt", "# a comment = here\nversion = 2\nurl = http://mirror/?a=b\n\nextra = yes\n");
 
             Hashtable version = patcher.GetVersionData(server.Url + "version.txt");
             Assert.Equal("2", version["version"]);
-            Assert.Equal("", version["url"]);
+            Assert.Equal("http://mirror/?a=b", version["url"]);
             Assert.False(version.ContainsKey("extra"));
 
             Hashtable multiverse = patcher.GetMultiverseData(server.Url + "version.txt");
-            Assert.Equal(2, multiverse.Count);
+            Assert.Equal(3, multiverse.Count);
+            Assert.Equal("http://mirror/?a=b", multiverse["url"]);
             Assert.Equal("2", multiverse["version"]);
             Assert.Equal("yes", multiverse["extra"]);
         }
@@ -86,7 +89,7 @@ namespace launcher.tests
         }
 
         [Fact]
-        public void TreeOfAnotherVersionIsNotTaken()
+        public void TreeOfAnotherVersionOrCutShortIsNotTaken()
         {
             Directory.CreateDirectory(server.Www + "old");
             using (BinaryWriter bw = new BinaryWriter(File.Create(server.Www + "old/main.dqpthd")))
@@ -97,6 +100,12 @@ namespace launcher.tests
             TreeHashData tree = patcher.GetTreeHashData(server.Url + "old/main.dqpthd");
             Assert.NotEqual(MellaRo.pVersion, tree.version);
             Assert.Null(tree.data);
+
+            // The tree of this version without its last entry, as a broken download leaves it.
+            byte[] full = File.ReadAllBytes(server.Www + "1/main.dqpthd");
+            Array.Resize(ref full, full.Length - 10);
+            File.WriteAllBytes(server.Www + "old/cut.dqpthd", full);
+            Assert.NotEqual(MellaRo.pVersion, patcher.GetTreeHashData(server.Url + "old/cut.dqpthd").version);
         }
 
         [Fact]
@@ -109,9 +118,12 @@ namespace launcher.tests
             File.WriteAllBytes(server.Www + "1/bad.bin.dqphdb", hdb);
             File.Copy(server.Www + "1/big.bin.dqpgzc", server.Www + "1/bad.bin.dqpgzc");
 
+            // The local copy is the build's big.bin, so blocks 1 and 2 are copied before block 0 fails.
             string fileName = Path.Combine(NewGameDir(), "bad.bin");
+            File.Copy(server.Build + "big.bin", fileName);
             PatchException e = Assert.Throws<PatchException>(() => patcher.PatchFileFS(url + "bad.bin", DateTime.UtcNow, 0, fileName));
             Assert.Contains("Block 0 content does not match", e.InnerException.Message);
+            Assert.Equal(File.ReadAllBytes(server.Build + "big.bin"), File.ReadAllBytes(fileName));
         }
     }
 }

@@ -72,7 +72,7 @@ namespace ellania.mellaro
 				int bufSize=1024;	// that should be enough
 				char[] buffer=new char[bufSize];
 				int count=0;
-				count = reader.Read(buffer,0,bufSize);
+				count = reader.ReadBlock(buffer,0,bufSize);
 				response.Close();
 				
 				if (count == 0) {
@@ -94,7 +94,7 @@ namespace ellania.mellaro
 					}
 					int p=t.IndexOf('=');
 					if(p > -1) {
-						string[] nvpair = t.Split(new char[] {'='});
+						string[] nvpair = t.Split(new char[] {'='},2);
 						if(nvpair[0]!=null && nvpair[1] != null) {
 							string name= nvpair[0].Trim();
 							string val = nvpair[1].Trim();
@@ -161,7 +161,7 @@ namespace ellania.mellaro
 				int bufSize=1024;	// that should be enough
 				char[] buffer=new char[bufSize];
 				int count=0;
-				count = reader.Read(buffer,0,bufSize);
+				count = reader.ReadBlock(buffer,0,bufSize);
 				response.Close();
 				
 				if (count == 0) {
@@ -183,7 +183,7 @@ namespace ellania.mellaro
 					}
 					int p=t.IndexOf('=');
 					if(p > -1) {
-						string[] nvpair = t.Split(new char[] {'='});
+						string[] nvpair = t.Split(new char[] {'='},2);
 						if(nvpair[0]!=null && nvpair[1] != null) {
 							string name= nvpair[0].Trim();
 							string val = nvpair[1].Trim();
@@ -354,6 +354,7 @@ namespace ellania.mellaro
 			}
 			catch(Exception e) {
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
+				thd.version=0;	// Partial data is not valid data.
 				return thd;
 			}
 		}
@@ -456,7 +457,7 @@ namespace ellania.mellaro
 					if(verboseOutput) Console.Error.WriteLine("Need to get ["+realPatchLen+"] blocks from ["+hd.blockHashes.Length+"] total blocks.");
 					using(FileStream localFS=File.OpenWrite(localName)) {
 						using(FileStream ourFileFS=File.OpenRead(fileName)) {
-							byte[] buf=new byte[blockSize];
+							byte[] buf=new byte[hd.blockSize];
 							for(int i=0;i<hd.blockHashes.Length;i++) {
 								// CASE 1: Our local file has chunk, copy it to our new tmp file.
 								if(mapArray[i] != -1) {
@@ -480,15 +481,6 @@ namespace ellania.mellaro
 							}
 							ourFileFS.Close();
 						}
-						// Delete the original file; the patched one replaces it.
-						try {
-							FileStream tmp=new FileStream(fileName,FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.ReadWrite,4096,FileOptions.DeleteOnClose);
-							tmp.Close();
-						} catch (Exception e) {
-							PatchException pe=new PatchException("Can not delete file"+fileName,e);
-							throw pe;
-						}
-
 						bool isNeedRemoteBlocks=false;
 						
 						for(int i=0;i<hd.blockHashes.Length;) {
@@ -542,6 +534,14 @@ namespace ellania.mellaro
 						}
 						localFS.Flush();
 						localFS.Close();
+						// Delete the original file; the patched one replaces it.
+						try {
+							FileStream tmp=new FileStream(fileName,FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.ReadWrite,4096,FileOptions.DeleteOnClose);
+							tmp.Close();
+						} catch (Exception e) {
+							PatchException pe=new PatchException("Can not delete file"+fileName,e);
+							throw pe;
+						}
 					}
 					File.Move(localName,fileName);
 				} else {
@@ -551,6 +551,8 @@ namespace ellania.mellaro
 						PatchException pe=new PatchException("Can not get HashData blocks."+remoteName);
 						throw pe;
 					}
+					ChangeFileLen(fileName,0);
+					File.Delete(localName);
 				}
 			} catch (Exception e) {
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
@@ -573,7 +575,7 @@ namespace ellania.mellaro
 			byte[] buffer=new byte[BufSize];
 			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(remoteName);
 			req.KeepAlive=true;
-			req.AddRange((int)startByteRange,(int)endByteRange);
+			req.AddRange((long)startByteRange,(long)endByteRange);
 			req.Method = "GET";
 			req.ReadWriteTimeout=networkTimeout;
 			try {
@@ -792,6 +794,8 @@ namespace ellania.mellaro
 				} finally {
 					if(fs != null)
 						fs.Close();
+					if(compressedFS != null)
+						compressedFS.Close();
 				}
 			} else {
 				// File had zero len, set all fields to zeroes. We do not need
