@@ -32,7 +32,7 @@ namespace ellania.mellaro
 		public const uint pVersion = 1009;
 
 		// State vars for tracking the job's progress
-		public volatile uint s_bytesRead;	// From Interned
+		public volatile uint s_bytesRead;	// From Internet
 		public volatile uint s_bytesTotal;	// Overall bytes to process
 		public volatile uint s_bytesProcessed;
 		public volatile uint s_bytesNeeded;
@@ -63,21 +63,18 @@ namespace ellania.mellaro
 			try {
 				HttpWebResponse response=(HttpWebResponse)req.GetResponse();
 				if(response.StatusCode==HttpStatusCode.NotFound) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
-					throw e;
+					throw new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
 				}
 				Stream inStr = response.GetResponseStream();
 				Encoding enc = System.Text.Encoding.GetEncoding("utf-8");
 				StreamReader reader = new System.IO.StreamReader(inStr,enc);
 				int bufSize=1024;	// that should be enough
 				char[] buffer=new char[bufSize];
-				int count=0;
-				count = reader.ReadBlock(buffer,0,bufSize);
+				int count=reader.ReadBlock(buffer,0,bufSize);
 				response.Close();
 				
 				if (count == 0) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("Zero-sized reply, can not get Multiverse data.");
-					throw e;
+					throw new RemoteDataDownloadingException("Zero-sized reply, can not get Multiverse data.");
 				}
 				bool gotAtLeastOneValidString=false;
 				buf=new string(buffer,0,count);
@@ -126,8 +123,7 @@ namespace ellania.mellaro
 			catch(WebException e) {
 				throw new Exception("\nThe following error occured: "+e.ToString());
 			} catch (Exception e) {
-				RemoteDataDownloadingException ex=new RemoteDataDownloadingException("Can not get Multiverse data.\nPlease, check your license key and try again.\nIf the problem persist - please, contact support team.",e);
-				throw ex;
+				throw new RemoteDataDownloadingException("Can not get Multiverse data.\nPlease, check your license key and try again.\nIf the problem persist - please, contact support team.",e);
 			}
 		}
 
@@ -152,21 +148,18 @@ namespace ellania.mellaro
 			try {
 				HttpWebResponse response=(HttpWebResponse)req.GetResponse();
 				if(response.StatusCode==HttpStatusCode.NotFound) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
-					throw e;
+					throw new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
 				}
 				Stream inStr = response.GetResponseStream();
 				Encoding enc = System.Text.Encoding.GetEncoding("utf-8");
 				StreamReader reader = new System.IO.StreamReader(inStr,enc);
 				int bufSize=1024;	// that should be enough
 				char[] buffer=new char[bufSize];
-				int count=0;
-				count = reader.ReadBlock(buffer,0,bufSize);
+				int count=reader.ReadBlock(buffer,0,bufSize);
 				response.Close();
 				
 				if (count == 0) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("Zero-sized reply, can not get version data.");
-					throw e;
+					throw new RemoteDataDownloadingException("Zero-sized reply, can not get version data.");
 				}
 				bool gotAtLeastOneValidString=false;
 				buf=new string(buffer,0,count);
@@ -212,8 +205,7 @@ namespace ellania.mellaro
 			catch(WebException e) {
 				throw new Exception("\nThe following error occured: "+e.ToString());
 			} catch (Exception e) {
-				RemoteDataDownloadingException ex=new RemoteDataDownloadingException("Can not get version data.\nPlease, check your license key and try again.\nIf the problem persist - please, contact support team.",e);
-				throw ex;
+				throw new RemoteDataDownloadingException("Can not get version data.\nPlease, check your license key and try again.\nIf the problem persist - please, contact support team.",e);
 			}
 		}
 		#region common code
@@ -240,8 +232,7 @@ namespace ellania.mellaro
 				Stream inStr = response.GetResponseStream();
 				
 				if(response.StatusCode==HttpStatusCode.NotFound) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
-					throw e;
+					throw new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
 				}
 				int bufSize=1024;
 				byte[] buffer = new byte[bufSize];
@@ -283,17 +274,14 @@ namespace ellania.mellaro
 			catch(WebException e) {
 				if(e.Status==WebExceptionStatus.Timeout) {
 					if(verboseOutput) Console.Error.WriteLine(e.ToString());
-					RemoteDataDownloadingException rdde=new RemoteDataDownloadingException("Timeout for: "+remotePath,e);
-					throw rdde;
+					throw new RemoteDataDownloadingException("Timeout for: "+remotePath,e);
 				}
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
-				RemoteDataDownloadingException ex=new RemoteDataDownloadingException("Other webException for: "+remotePath,e);
-				throw ex;
+				throw new RemoteDataDownloadingException("Other webException for: "+remotePath,e);
 			}
 			catch(Exception e) {
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
-				RemoteDataDownloadingException ex=new RemoteDataDownloadingException("Can not get HDB for "+remotePath,e);
-				throw ex;
+				throw new RemoteDataDownloadingException("Can not get HDB for "+remotePath,e);
 			}
 		}
 		
@@ -313,8 +301,7 @@ namespace ellania.mellaro
 				Stream inStr = response.GetResponseStream();
 				
 				if(response.StatusCode==HttpStatusCode.NotFound) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
-					throw e;
+					throw new RemoteDataDownloadingException("404: Not found.\nAddidtional information:\n"+response.StatusDescription);
 				}
 				
 				int bufSize=1024;
@@ -381,8 +368,7 @@ namespace ellania.mellaro
 				return false;
 			} catch (Exception e) {
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
-				PatchException pe=new PatchException("Unable to verify content for "+localFile,e);
-				throw pe;
+				throw new PatchException("Unable to verify content for "+localFile,e);
 			}
 		}
 
@@ -417,7 +403,7 @@ namespace ellania.mellaro
 					Console.Error.WriteLine("----------------------------------------");
 				}
 				if(hd.blockSize>0 && hd.blockHashes.Length>0) {
-					bool[] arrMap=new bool[hd.blockHashes.Length];
+					bool[] needRemoteBlock=new bool[hd.blockHashes.Length];
 					if(verboseOutput) Console.Error.WriteLine("Starting file magic...");
 					FileInfo locFile=new FileInfo(localName);	// Adjust local file here for the remFile len first.
 					if(verboseOutput) Console.Error.WriteLine("Local file length ["+locFile.Length+"], remote file length ["+hd.fileLen+"]");
@@ -473,10 +459,10 @@ namespace ellania.mellaro
 									fileOffset=(ulong)i*hd.blockSize; // new File OFFSET
 									localFS.Seek((long)fileOffset,SeekOrigin.Begin);
 									localFS.Write(buf,0,numBytes);
-									arrMap[i]=false;	//false means we do NOT need to get remoteBlock. True means we do need it.
+									needRemoteBlock[i]=false;	//false means we do NOT need to get remoteBlock. True means we do need it.
 									s_bytesProcessed+=(uint)numBytes; 
 								} else {
-									arrMap[i]=true;	// Mark that we need to get remote block
+									needRemoteBlock[i]=true;	// Mark that we need to get remote block
 								}
 							}
 							ourFileFS.Close();
@@ -486,12 +472,12 @@ namespace ellania.mellaro
 						for(int i=0;i<hd.blockHashes.Length;) {
 							// Chunk partial optimisation - if we need 2..8 blocks we get partial content from 2-8 blocks
 							// and not one by one. 
-							if(arrMap[i]) {		// It is Faster than: if(true==arrMap[i])
+							if(needRemoteBlock[i]) {		// It is Faster than: if(true==needRemoteBlock[i])
 								// Ok, we need to fetch something from the server
 								// Try to find upper bound - next not matching block.
 								int sIndex=i;
 								int eIndex=i;
-								while((i<hd.blockHashes.Length) && arrMap[i] && (eIndex-sIndex<MAX_COMPRESSED_BLOCKS)) {	// While chunk needed do...
+								while((i<hd.blockHashes.Length) && needRemoteBlock[i] && (eIndex-sIndex<MAX_COMPRESSED_BLOCKS)) {	// While chunk needed do...
 									eIndex=i;
 									i++;
 									isNeedRemoteBlocks=true;
@@ -507,17 +493,16 @@ namespace ellania.mellaro
 										Console.Error.WriteLine("(for) Decompressing block ["+tI+"]");
 										Console.Error.WriteLine("Start ["+hd.blockHashes[tI].startOffset+"] end ["+hd.blockHashes[tI].endOffset+"]");
 									}
-									ulong partialBufferOffset=hd.blockHashes[tI].endOffset-hd.blockHashes[tI].startOffset;
-									byte[] tmpCompressedBlock=new byte[partialBufferOffset];
-									Array.Copy(blocks,(int)remBufOffset,tmpCompressedBlock,0,(int) partialBufferOffset);
-									remBufOffset+=partialBufferOffset;	// For next iteration
+									ulong compressedBlockSize=hd.blockHashes[tI].endOffset-hd.blockHashes[tI].startOffset;
+									byte[] tmpCompressedBlock=new byte[compressedBlockSize];
+									Array.Copy(blocks,(int)remBufOffset,tmpCompressedBlock,0,(int) compressedBlockSize);
+									remBufOffset+=compressedBlockSize;	// For next iteration
 									byte[] tmpBlock=Decompress(tmpCompressedBlock);
-									if(verboseOutput) Console.Error.WriteLine("Got block ["+tI+"], compressed size ["+partialBufferOffset+"], decompressed size ["+tmpBlock.Length+"]");
+									if(verboseOutput) Console.Error.WriteLine("Got block ["+tI+"], compressed size ["+compressedBlockSize+"], decompressed size ["+tmpBlock.Length+"]");
 									byte[] blockHash=ComputeBlockSHA1(tmpBlock);
 									if(!HashMatch(hd.blockHashes[tI].SHA1_data,blockHash)) {
 										if(verboseOutput) Console.Error.WriteLine("Block ["+tI+"] SHA1 mismatch, expected "+BitConverter.ToString(hd.blockHashes[tI].SHA1_data)+", got "+BitConverter.ToString(blockHash));
-										PatchException pe=new PatchException("Block "+tI+" content does not match hash data for "+remoteName);
-										throw pe;
+										throw new PatchException("Block "+tI+" content does not match hash data for "+remoteName);
 									}
 									ulong lFileOffset=(ulong)tI*hd.blockSize;
 									localFS.Seek((long)lFileOffset,SeekOrigin.Begin);
@@ -539,8 +524,7 @@ namespace ellania.mellaro
 							FileStream tmp=new FileStream(fileName,FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.ReadWrite,4096,FileOptions.DeleteOnClose);
 							tmp.Close();
 						} catch (Exception e) {
-							PatchException pe=new PatchException("Can not delete file"+fileName,e);
-							throw pe;
+							throw new PatchException("Can not delete file"+fileName,e);
 						}
 					}
 					File.Move(localName,fileName);
@@ -548,16 +532,14 @@ namespace ellania.mellaro
 					// No hash blocks: only a remote file of 0 size is fine.
 					if(hd.fileLen!=0)  {
 						if(verboseOutput) Console.Error.WriteLine("Can not get HashData blocks. Can not patch file.");
-						PatchException pe=new PatchException("Can not get HashData blocks."+remoteName);
-						throw pe;
+						throw new PatchException("Can not get HashData blocks."+remoteName);
 					}
 					ChangeFileLen(fileName,0);
 					File.Delete(localName);
 				}
 			} catch (Exception e) {
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
-				PatchException pe=new PatchException("Unable to process URI "+remoteName,e);
-				throw pe;
+				throw new PatchException("Unable to process URI "+remoteName,e);
 			}
 		}
 
@@ -584,8 +566,7 @@ namespace ellania.mellaro
 				ret=new byte[response.ContentLength];
 				Stream inStr = response.GetResponseStream();
 				if(response.StatusCode!=HttpStatusCode.OK && response.StatusCode!=HttpStatusCode.PartialContent) {
-					RemoteDataDownloadingException e=new RemoteDataDownloadingException("While getting remote blocks:\n"+response.StatusDescription);
-					throw e;
+					throw new RemoteDataDownloadingException("While getting remote blocks:\n"+response.StatusDescription);
 				}
 				int count=0;
 				int os=0;
@@ -598,8 +579,7 @@ namespace ellania.mellaro
 				response.Close();
 			} catch(Exception e) {
 				if(verboseOutput) Console.Error.WriteLine(e.ToString());
-				PatchException pe=new PatchException("Unable to fetch URI "+remoteName,e);
-				throw pe;
+				throw new PatchException("Unable to fetch URI "+remoteName,e);
 			}
 			return ret;
 		}
@@ -609,11 +589,9 @@ namespace ellania.mellaro
 				FileStream fs = new FileStream (fName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
 				fs.SetLength((long)len);
 				fs.Close();
-				fs=null;
 			}
 			catch (Exception e) {
-				PatchException pe=new PatchException("Unable to set file "+fName+" length to "+len.ToString()+" bytes.",e);
-				throw pe;
+				throw new PatchException("Unable to set file "+fName+" length to "+len.ToString()+" bytes.",e);
 			}
 		}
 		
@@ -703,8 +681,7 @@ namespace ellania.mellaro
 			catch (Exception e)
 			{
 				if(verboseOutput) Console.Error.WriteLine("The process failed: {0}", e.ToString());
-				PatchException pe=new PatchException("Unable to compute SHA-512 for file "+fName,e);
-				throw pe;
+				throw new PatchException("Unable to compute SHA-512 for file "+fName,e);
 			}
 		}
 		#endregion
@@ -911,7 +888,7 @@ namespace ellania.mellaro
 		public static bool IsUnix {
 		    get {
 		        int p = (int) Environment.OSVersion.Platform;
-		        return ((p == 4) || (p == 6) || (p == 128));
+		        return ((p == (int)PlatformID.Unix) || (p == (int)PlatformID.MacOSX) || (p == 128));
 		    }
 		}
 		
