@@ -91,8 +91,6 @@ namespace client_patcher
                 keyData = tmp.Trim();
                 f.Close();
 
-                tmp = null;
-
                 f = new StreamReader(fullPath.Uri.LocalPath);
                 String line;
 
@@ -228,12 +226,12 @@ namespace client_patcher
                         throw e;
                     }
                     
-                    UriBuilder fP = new UriBuilder(dirName);
-                    fP.Path += "/saferun";
+                    UriBuilder saferunPath = new UriBuilder(dirName);
+                    saferunPath.Path += "/saferun";
                     // saferun exists only after a patch has run to the end, because patching
                     // deletes it first and writes it last. An interrupted patch therefore leaves
                     // no offline start option.
-                    if (File.Exists(fP.Uri.LocalPath))
+                    if (File.Exists(saferunPath.Uri.LocalPath))
                     {
                         // old version is runnable
                         MessageBox.Show("Can not contact update server, but it seems you can run outdated version.", "Update server error");
@@ -342,8 +340,8 @@ namespace client_patcher
                     }
                     Application.DoEvents();
                     
-                    UriBuilder fP = new UriBuilder(dirName);
-                    fP.Path += "/version.txt";
+                    UriBuilder versionPath = new UriBuilder(dirName);
+                    versionPath.Path += "/version.txt";
 
                     String url = (String)localVersionInfo["url"];
                     String version = (String)remoteVersionInfo["version"];
@@ -361,7 +359,7 @@ namespace client_patcher
                     remoteData = patcher.GetTreeHashData(url + version + "/main.dqpthd");
                     // Only tree hash format 1009 with at least one entry is accepted. Anything
                     // else shows a fatal error and exits without patching.
-                    if ((remoteData.version > 0) && (1009 == remoteData.version) && (remoteData.data.Length != 0))
+                    if ((remoteData.version > 0) && (MellaRo.pVersion == remoteData.version) && (remoteData.data.Length != 0))
                     {
                         ulong patchSize = 0;
                         ulong worked = 0;
@@ -402,8 +400,8 @@ namespace client_patcher
                             // The displayed percent is the mean of the byte fraction and the
                             // file-index fraction. For 50 of 200 bytes at entry 3 of 4, that is
                             // (25 + 75) / 2 = 50.
-                            fileProgress = (((float)worked) * 1f / ((float)patchSize) * 1f) * 100f;
-                            treeProgress = (((float)i) * 1f / remoteData.data.Length * 1f) * 100f;
+                            fileProgress = ((float)worked / patchSize) * 100f;
+                            treeProgress = ((float)i / remoteData.data.Length) * 100f;
                             progress = (int)((fileProgress + treeProgress) / 2.0);
                             // The value is clamped to at least 1, because a negative percentage is
                             // routed to the text label instead of the percent label.
@@ -453,12 +451,12 @@ namespace client_patcher
                             // since patching began, in KB/s. The added 1 ms avoids a division by
                             // zero. For example, 5,120,000 bytes in 4,999 ms gives 5,000 KB / 5 s
                             // = 1,000 KB/s.
-                            speed = (ulong)((float)worked * 1f / 1024f / ((passed.TotalMilliseconds - lastCheckMoment + 1.0) / 1000.0));
+                            speed = (ulong)((float)worked / 1024f / ((passed.TotalMilliseconds - lastCheckMoment + 1.0) / 1000.0));
                         }
 
                         bgPatcher.ReportProgress(-1, "");
                         // save version info
-                        using (StreamWriter vf = new StreamWriter(fP.Uri.LocalPath))
+                        using (StreamWriter vf = new StreamWriter(versionPath.Uri.LocalPath))
                         {
                             vf.WriteLine("#Regenerated version info file");
                             vf.WriteLine("version = " + version);
@@ -471,11 +469,11 @@ namespace client_patcher
                         }
 
                         //put a flag file
-                        UriBuilder fP2 = new UriBuilder(dirName);
-                        fP2.Path += "/saferun";
+                        UriBuilder saferunPath = new UriBuilder(dirName);
+                        saferunPath.Path += "/saferun";
                         // The flag is written after version.txt, so its presence means both the
                         // files and the version record are complete.
-                        using (StreamWriter vf = new StreamWriter(fP2.Uri.LocalPath))
+                        using (StreamWriter vf = new StreamWriter(saferunPath.Uri.LocalPath))
                         {
                             vf.WriteLine("This is a flag file. If you can read this message this mean patching was succesful and you can safely run the game!");
 
