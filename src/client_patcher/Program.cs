@@ -18,8 +18,8 @@ namespace client_patcher
             // the window instead of copying again.
             if(args.Length == 0)
             {
-                var currentWorkingDir = new Uri(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
-                var pathToCopy = new UriBuilder(currentWorkingDir);
+                var launcherDir = new Uri(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
+                var pathToCopy = new UriBuilder(launcherDir);
                 // For a folder C:\Game this gives C:\Game\c-patcher.exe once read back through
                 // LocalPath.
                 pathToCopy.Path += "/c-patcher.exe";
@@ -32,7 +32,7 @@ namespace client_patcher
                     }
 
                     File.Copy(Assembly.GetEntryAssembly().Location, pathToCopy.Uri.LocalPath, true);
-                    RunElevated(pathToCopy.Uri.LocalPath, "--no-fork", currentWorkingDir.LocalPath);
+                    RunElevated(pathToCopy.Uri.LocalPath, "--no-fork", launcherDir.LocalPath);
                     // RunElevated shows its own message on a failed start and returns, so this
                     // exit is reached then too.
                     Environment.Exit(0);
