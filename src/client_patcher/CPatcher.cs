@@ -469,11 +469,9 @@ namespace client_patcher
                         }
 
                         //put a flag file
-                        UriBuilder saferunPath = new UriBuilder(dirName);
-                        saferunPath.Path += "/saferun";
                         // The flag is written after version.txt, so its presence means both the
                         // files and the version record are complete.
-                        using (StreamWriter vf = new StreamWriter(saferunPath.Uri.LocalPath))
+                        using (StreamWriter vf = new StreamWriter(saferun.Uri.LocalPath))
                         {
                             vf.WriteLine("This is a flag file. If you can read this message this mean patching was succesful and you can safely run the game!");
 
